@@ -1,5 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using WebSocketSharp;
 using Xunit;
 
@@ -46,6 +50,71 @@ namespace SoftPhone.Tests
                 Running.WaitForLog("SoftPhone", "AgentStatus :: " + agent + ",1,2,3");
                 Running.WaitForLog("SoftPhone", "] " + agent + ",4001");
                 Running.WaitForLog("SoftPhone", "Agent Status :: " + agent + ",4002,5,6,Kim,7");
+            }
+        }
+
+        [Fact]
+        public void TestModeMenuSendsEachEventToTheClients()
+        {
+            using (var run = new Running("[CTI]\nUSE_MODE=T\n"))
+            {
+                ToolStripItemCollection items = run.Form.notifyIcon1.ContextMenuStrip.Items;
+                Assert.Equal(new[] { "이벤트생성", "재시작", "종료" }, items.Cast<ToolStripItem>().Select(item => item.Text));
+
+                ToolStripItemCollection events = ((ToolStripMenuItem)items["이벤트생성"]).DropDownItems;
+                events["통화연결"].PerformClick();
+                Assert.Equal("10", run.Next());
+                events["통화종료"].PerformClick();
+                Assert.Equal("9", run.Next());
+                events["호인입"].PerformClick();
+                Assert.Equal("2", run.Next());
+            }
+        }
+
+        [Fact]
+        public void OperatingModeMenuHasOnlyRestartAndExit()
+        {
+            using (var run = new Running("[CTI]\nUSE_MODE=O\n"))
+            {
+                ToolStripItemCollection items = run.Form.notifyIcon1.ContextMenuStrip.Items;
+                Assert.Equal(new[] { "재시작", "종료" }, items.Cast<ToolStripItem>().Select(item => item.Text));
+            }
+        }
+
+        // As the README starts it: the runtime copy named SoftPhone runs SoftPhone.exe
+        static Process Start()
+        {
+            string dir = Path.GetDirectoryName(typeof(SoftPhone).Assembly.Location);
+            return Process.Start(new ProcessStartInfo(Path.Combine(dir, "SoftPhone"), "\"" + Path.Combine(dir, "SoftPhone.exe") + "\"") { UseShellExecute = false });
+        }
+
+        [Fact]
+        public void SecondStartEndsAtOnceWhileTheFirstRuns()
+        {
+            using (Process first = Start())
+            using (var client = new WebSocket("ws://127.0.0.1:9068/"))
+            {
+                try
+                {
+                    for (int i = 0; i < 100 && client.ReadyState != WebSocketState.Open; i++)
+                    {
+                        Thread.Sleep(200);
+                        client.Connect();
+                    }
+                    Assert.Equal(WebSocketState.Open, client.ReadyState);
+
+                    using (Process second = Start())
+                    {
+                        Assert.True(second.WaitForExit(10000));
+                        Assert.Equal(0, second.ExitCode);
+                    }
+                    Assert.False(first.HasExited);
+                }
+                finally
+                {
+                    first.Kill();
+                    first.WaitForExit();
+                }
             }
         }
     }
