@@ -22,7 +22,6 @@ namespace SoftPhone
         {
             wssv.AddWebSocketService<WebApp>("/");
             wssv.Start();
-            Logger.log("WebSocketServer Start :: " + wssv.Port);
         }
 
         public void Close()

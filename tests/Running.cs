@@ -48,7 +48,8 @@ namespace SoftPhone.Tests
             for (int i = 0; i < 50 && !log.Contains(text); i++)
             {
                 Thread.Sleep(100);
-                using (var reader = new StreamReader(new FileStream(path, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite)))
+                if (!File.Exists(path)) continue;
+                using (var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                 {
                     log = reader.ReadToEnd();
                 }

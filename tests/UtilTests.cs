@@ -9,12 +9,14 @@ namespace SoftPhone.Tests
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "softphone-test-" + Guid.NewGuid().ToString("N"));
         readonly string savedLogPath = Logger.LOG_PATH;
+        readonly object savedRegistryLogPath = Registry.GetValue("HKEY_CURRENT_USER\\SOFTWARE\\SoftPhone", "LOG_PATH", null);
 
         public void Dispose()
         {
             using (RegistryKey rk = Registry.CurrentUser.CreateSubKey("SOFTWARE\\SoftPhone"))
             {
-                rk.DeleteValue("LOG_PATH", false);
+                if (savedRegistryLogPath != null) rk.SetValue("LOG_PATH", savedRegistryLogPath);
+                else rk.DeleteValue("LOG_PATH", false);
             }
             Logger.LOG_PATH = savedLogPath;
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
