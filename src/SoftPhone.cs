@@ -238,7 +238,7 @@ namespace SoftPhone
                         {
                             Logger.log("UPCHECK 99!! loopCnt >> " + ilooopCnt.ToString());
                             ini.SetIniValue("SOFT_PHONE", "UPCHECK", "99");
-                            Environment.Exit(0);
+                            return;
                         }
 
                         // 업그레이드 루틴 호출

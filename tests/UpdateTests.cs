@@ -11,7 +11,7 @@ using Xunit;
 
 namespace SoftPhone.Tests
 {
-    // CheckVersion at start, against a version server on 127.0.0.1; UPDATE_RUN=N starts and ends nothing.
+    // CheckVersion at start, against a version server on 127.0.0.1; UPDATE_RUN=N, or more than ten updates in a row, starts and ends nothing.
     public class UpdateTests : IDisposable
     {
         readonly TcpListener http = new TcpListener(IPAddress.Loopback, 0);
@@ -60,9 +60,9 @@ namespace SoftPhone.Tests
             Directory.Delete(dir, true);
         }
 
-        string Config()
+        string Config(string updateRun = "N", string upcheck = "5")
         {
-            return "[SOFT_PHONE]\nUSE=Y\nUPDATE_RUN=N\nUPCHECK=5\nFILE_URI=" + uri + "\nFILE_PATH=" + dir + "/\n";
+            return "[SOFT_PHONE]\nUSE=Y\nUPDATE_RUN=" + updateRun + "\nUPCHECK=" + upcheck + "\nFILE_URI=" + uri + "\nFILE_PATH=" + dir + "/\n";
         }
 
         [Fact]
@@ -85,6 +85,18 @@ namespace SoftPhone.Tests
             {
                 Assert.Equal("new exe", File.ReadAllText(Path.Combine(dir, "SoftPhone.temp.exe")));
                 Assert.Equal("what is new", File.ReadAllText(Path.Combine(dir, "readme.txt")));
+            }
+        }
+
+        [Fact]
+        public void PastTenUpdatesInARowTheFormComesUpWithoutUpdating()
+        {
+            files["version.txt"] = "9.9.9.9\n";
+            files["SoftPhone.exe"] = "new exe";
+            using (var run = new Running(Config("Y", "10")))
+            {
+                Assert.Contains("UPCHECK=99", File.ReadAllText(Running.ConfigPath));
+                Assert.Equal(WebSocketState.Open, run.Client.ReadyState);
             }
         }
 
