@@ -23,6 +23,10 @@ namespace SoftPhone.Tests
             Form = new SoftPhone();
             Client.OnMessage += (sender, e) => received.Add(e.Data);
             Client.Connect();
+            // The daemon adds the client to its broadcasts after the handshake, before it hands on the client's first message
+            string hello = "hello " + Guid.NewGuid();
+            Client.Send(hello);
+            WaitForLog("WebApp", hello);
         }
 
         public string Next()
