@@ -64,14 +64,17 @@ namespace SoftPhone
                             fs = new FileStream(strFullPath, FileMode.CreateNew);
                         }
 
-                        vw = new StreamWriter(fs);
+                        using (fs)
+                        {
+                            vw = new StreamWriter(fs);
 
-                        vw.WriteLine(strMsg);
-                        
-                        vw.Flush();
+                            vw.WriteLine(strMsg);
 
-                        vw.Close();
-                        fs.Close();
+                            vw.Flush();
+
+                            vw.Close();
+                            fs.Close();
+                        }
                         ret = true;
                     }
                     catch (Exception e)

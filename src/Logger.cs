@@ -115,13 +115,16 @@ namespace SoftPhone
                     fs = new FileStream(strPath, FileMode.CreateNew);
                 }
 
-                vw = new StreamWriter(fs);
+                using (fs)
+                {
+                    vw = new StreamWriter(fs);
 
-                DateTime time = DateTime.Now;
-                vw.WriteLine(time.ToString("[yyyy-MM-dd HH:mm:ss] ") + msg);
-                vw.Flush();
-                vw.Close();
-                fs.Close();
+                    DateTime time = DateTime.Now;
+                    vw.WriteLine(time.ToString("[yyyy-MM-dd HH:mm:ss] ") + msg);
+                    vw.Flush();
+                    vw.Close();
+                    fs.Close();
+                }
 
             }
         }
@@ -145,13 +148,16 @@ namespace SoftPhone
                     fs = new FileStream(strPath, FileMode.CreateNew);
                 }
 
-                vw = new StreamWriter(fs);
+                using (fs)
+                {
+                    vw = new StreamWriter(fs);
 
-                DateTime time = DateTime.Now;
-                vw.WriteLine(time.ToString("[yyyy-MM-dd HH:mm:ss] ") + msg);
-                vw.Flush();
-                vw.Close();
-                fs.Close();
+                    DateTime time = DateTime.Now;
+                    vw.WriteLine(time.ToString("[yyyy-MM-dd HH:mm:ss] ") + msg);
+                    vw.Flush();
+                    vw.Close();
+                    fs.Close();
+                }
             }
 
         }
