@@ -229,14 +229,14 @@ namespace SoftPhone
                     if (_ExeRun.Equals("Y"))
                     {
 
-                        int ilooopCnt = 0;
-                        Int32.TryParse(loopCnt, out ilooopCnt);
-                        ilooopCnt++;
-                        ini.SetIniValue("SOFT_PHONE", "UPCHECK", ilooopCnt.ToString());
+                        int iLoopCnt = 0;
+                        Int32.TryParse(loopCnt, out iLoopCnt);
+                        iLoopCnt++;
+                        ini.SetIniValue("SOFT_PHONE", "UPCHECK", iLoopCnt.ToString());
 
-                        if (ilooopCnt > 10)
+                        if (iLoopCnt > 10)
                         {
-                            Logger.log("UPCHECK 99!! loopCnt >> " + ilooopCnt.ToString());
+                            Logger.log("UPCHECK 99!! loopCnt >> " + iLoopCnt.ToString());
                             ini.SetIniValue("SOFT_PHONE", "UPCHECK", "99");
                             return;
                         }
