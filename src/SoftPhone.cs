@@ -18,7 +18,6 @@ namespace SoftPhone
         public SoftPhone()
         {
             String strNow = DateTime.Now.ToString("yyyyMMdd");
-            String strNowFull = DateTime.Now.ToString("yyyyMMddHHmmss");
             String strCenterNm = ini.GetIniValue("APP_INFO", "CENTERNAME", "CallCenter"); //센터명
 
             String strUseVersion = ini.GetIniValue("SOFT_PHONE", "USE", "N");
@@ -27,7 +26,6 @@ namespace SoftPhone
 
             String strLocationExe = System.Reflection.Assembly.GetExecutingAssembly().Location;
             String strProgramVersion = System.Diagnostics.FileVersionInfo.GetVersionInfo(strLocationExe).FileVersion;
-            String _fullprocessName = AppDomain.CurrentDomain.FriendlyName; //모니터링 프로세스명
 
             String _ConfName = ini.GetIniValue("APP_INFO", "CONFNAME", "update"); //구성명
             Logger.log("CONFNAME: " + _ConfName + ", process Version: " + strProgramVersion);
@@ -160,7 +158,7 @@ namespace SoftPhone
                 using (System.IO.Stream stream = response.GetResponseStream())
                 using (System.IO.StreamReader reader= new System.IO.StreamReader(stream))
                 {
-                    strRVer = reader.ReadLine().TrimEnd(new char[] { });
+                    strRVer = reader.ReadLine().TrimEnd();
                     Logger.log("Current Version[" + strProgramVersion + "] New Version [" + strRVer + "]");
 
                     if (strProgramVersion != strRVer && !strRVer.Equals("1.0.0.1"))
@@ -184,8 +182,6 @@ namespace SoftPhone
 
         private void update(String exeName, String strUri, String strCVer, String strRVer )
         {
-            String _fullprocessName = AppDomain.CurrentDomain.FriendlyName; //모니터링 프로세스명
-
             try
             {
                 String _Path = ini.GetIniValue("SOFT_PHONE", "FILE_PATH", "C:\\softphone\\"); //파일 카피할 경로

@@ -30,7 +30,7 @@ namespace SoftPhone
         {
             var stringBuilder = new StringBuilder(255);
 
-            int ret = GetPrivateProfileString(Section, Key, Def, stringBuilder, 255, iniPath);
+            GetPrivateProfileString(Section, Key, Def, stringBuilder, 255, iniPath);
             return stringBuilder.ToString();
         }
 
